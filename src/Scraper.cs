@@ -30,7 +30,7 @@ namespace xkcdViewer
         public event ImageDownloaded ImageDataFound;
         private int _maxImageId = 0;
         private int _currentImageId = -1;
-        private ImageType _lastImageCall;
+        private int? _requestedImageId;
         private int _exceptionCount=0;
         private WebBrowser _webBrowser = new WebBrowser();
         
@@ -44,7 +44,6 @@ namespace xkcdViewer
         // and index
         public void GetXkcdImage(ImageType imageType, int? imageIndex)
         {
-            _lastImageCall = imageType;
             switch (imageType)
             {
                 case ImageType.None:
@@ -57,9 +56,8 @@ namespace xkcdViewer
                     _DownloadXkcdImageData(_currentImageId - 1);
                     break;
                 case ImageType.RandomImage:
-                    // Random.Next excludes its upper bound, so the latest strip is never picked.
-                    // Before any page has loaded, _maxImageId is 0 and Next(1, 0) throws.
-                    _DownloadXkcdImageData(new Random().Next(1, _maxImageId));
+                    // Random.Next excludes its upper bound, hence the + 1 to include the latest strip.
+                    _DownloadXkcdImageData(new Random().Next(1, _maxImageId + 1));
                     break;
                 case ImageType.FirstImage:
                     _DownloadXkcdImageData(1);
@@ -81,6 +79,7 @@ namespace xkcdViewer
         private void _DownloadXkcdImageData(int? index)
         {
             string uri = string.Empty;
+            _requestedImageId = index;
             if (index == null)
             {
                 uri = "http://xkcd.com/";
@@ -117,9 +116,9 @@ namespace xkcdViewer
                     title = fullText.Substring(titleHeadIndex, remainingText.IndexOf("<"));
                     var imageHeadIndex = remainingText.IndexOf(imageHead) + imageHead.Length;
                     string remainingImageText = remainingText.Substring(imageHeadIndex);
-                    // The hover text runs from just after "title=" up to " alt=", so any quotes
-                    // around the attribute value stay in the text.
-                    imageText = remainingText.Substring(imageHeadIndex, remainingImageText.IndexOf(" alt="));
+                    // The hover text runs from just after "title=" up to " alt=", less the
+                    // quotes around the attribute value.
+                    imageText = remainingText.Substring(imageHeadIndex, remainingImageText.IndexOf(" alt=")).Trim('"');
 
                     var imagePermalinkIndex = remainingImageText.IndexOf(imagePermalink) + imagePermalink.Length;
                     string remainingPermalinkText = remainingImageText.Substring(imagePermalinkIndex);
@@ -134,9 +133,9 @@ namespace xkcdViewer
                     image.Title = title;
                     image.ImageText = imageText;
                     image.ImageUrl = imageUrl;
-                    // Convert.ToInt16 throws above 32767 or on non-numeric text, which sends the
-                    // page to the retry path below.
-                    image.ImageIndex = Convert.ToInt16(imageIndx);
+                    // Convert.ToInt32 throws on non-numeric text, which sends the page to the
+                    // retry path below.
+                    image.ImageIndex = Convert.ToInt32(imageIndx);
                     if (_maxImageId < image.ImageIndex)
                     {
                         _maxImageId = image.ImageIndex;
@@ -144,7 +143,8 @@ namespace xkcdViewer
                     
                     // The current id comes only from the loaded page, so Next and Previous always
                     // step from the last strip that parsed.
-                    _currentImageId = Convert.ToInt16(imageIndx);
+                    _currentImageId = Convert.ToInt32(imageIndx);
+                    _exceptionCount = 0;
                     if (ImageDataFound != null)
                     {
                         // The saved state is only replaced when a handler is attached, and only
@@ -158,13 +158,11 @@ namespace xkcdViewer
                 }
                 catch (Exception)
                 {
-                    // At most three retries repeat the last request type. The count is never reset
-                    // here, so after three failures a parse error is silently dropped.
+                    // At most three retries in a row ask again for the same strip; the count is
+                    // reset when a page parses.
                     if (_exceptionCount < 3)
                     {
-                        // With a null index, a NumberImage retry goes to the front page instead of
-                        // the chosen strip.
-                        GetXkcdImage(_lastImageCall, null);
+                        _DownloadXkcdImageData(_requestedImageId);
                         _exceptionCount++;
                     }
                 }
@@ -174,18 +172,16 @@ namespace xkcdViewer
 
         void _WebBrowserNavigationFailed(object sender, NavigationFailedEventArgs e)
         {
-            // With no network, handlers are called without the null check used below, so with no
-            // subscriber this throws.
-            if (Microsoft.Phone.Net.NetworkInformation.NetworkInterface.NetworkInterfaceType == NetworkInterfaceType.None)
-            {
-                ImageDataFound(ScrappingStatus.NoNetWork, null);
-                return;
-            }
             if (ImageDataFound != null)
             {
-                // A failure while on strip 1 is reported as the lower limit. Every other failure
-                // is treated as going past the upper limit.
-                if (_currentImageId == 1)
+                if (Microsoft.Phone.Net.NetworkInformation.NetworkInterface.NetworkInterfaceType == NetworkInterfaceType.None)
+                {
+                    ImageDataFound(ScrappingStatus.NoNetWork, null);
+                    return;
+                }
+                // A failure for a strip below 1 is reported as the lower limit. Every other
+                // failure is treated as going past the upper limit.
+                if (_requestedImageId < 1)
                 {
                     ImageDataFound(ScrappingStatus.LowerLimitFailed, null);
                 }

@@ -34,7 +34,7 @@ namespace xkcdViewer.Tests
             xkcdImage image = _Get(ImageType.None).Item2;
             Assert.Equal(5, image.ImageIndex);
             Assert.Equal("Unit Circle", image.Title);
-            Assert.Equal("\"Going round in circles is progress in radians.\"", image.ImageText);
+            Assert.Equal("Going round in circles is progress in radians.", image.ImageText);
             Assert.Equal("http://imgs.xkcd.com/comics/unit_circle.png", image.ImageUrl);
             Assert.Equal(5, App.xkcdAppState.LastViewImage);
             Assert.Equal(5, App.xkcdAppState.MaxImageId);
@@ -59,6 +59,7 @@ namespace xkcdViewer.Tests
         [Fact]
         public void RandomIsAStripOfTheSite()
         {
+            Assert.Equal(1, _Index(ImageType.RandomImage));
             _Index(ImageType.None);
             Assert.InRange(_Index(ImageType.RandomImage), 1, 5);
         }
@@ -68,8 +69,9 @@ namespace xkcdViewer.Tests
         {
             _Index(ImageType.FirstImage);
             Assert.Equal(ScrappingStatus.LowerLimitFailed, _Get(ImageType.PreviousImage).Item1);
-            _Index(ImageType.None);
             Assert.Equal(ScrappingStatus.UpperLimitFailed, _Get(ImageType.NumberImage, 6).Item1);
+            _Index(ImageType.NextImage);
+            Assert.Equal(ScrappingStatus.LowerLimitFailed, _Get(ImageType.NumberImage, 0).Item1);
         }
     }
 }
