@@ -1,5 +1,4 @@
-using System;
-using System.Threading.Tasks;
+using System.Threading;
 using Xunit;
 
 namespace xkcdViewer.Tests
@@ -8,34 +7,36 @@ namespace xkcdViewer.Tests
     public class ScraperTests
     {
         private readonly Scraper _scraper = new Scraper();
+        private readonly AutoResetEvent _found = new AutoResetEvent(false);
+        private ScrappingStatus _status;
+        private xkcdImage _image;
+
+        public ScraperTests()
+        {
+            _scraper.ImageDataFound += (status, image) => { _status = status; _image = image; _found.Set(); };
+        }
 
         // Asks for a strip and waits for what the scraper reports
-        private Tuple<ScrappingStatus, xkcdImage> _Get(ImageType imageType, int? imageIndex = null)
+        private ScrappingStatus _Get(ImageType imageType, int? imageIndex = null)
         {
-            TaskCompletionSource<Tuple<ScrappingStatus, xkcdImage>> found = new TaskCompletionSource<Tuple<ScrappingStatus, xkcdImage>>();
-            Scraper.ImageDownloaded handler = (status, image) => found.TrySetResult(Tuple.Create(status, image));
-            _scraper.ImageDataFound += handler;
             _scraper.GetXkcdImage(imageType, imageIndex);
-            Assert.True(found.Task.Wait(10000), "no answer from the scraper");
-            _scraper.ImageDataFound -= handler;
-            return found.Task.Result;
+            Assert.True(_found.WaitOne(10000), "no answer from the scraper");
+            return _status;
         }
 
         private int _Index(ImageType imageType, int? imageIndex = null)
         {
-            Tuple<ScrappingStatus, xkcdImage> found = _Get(imageType, imageIndex);
-            Assert.Equal(ScrappingStatus.Completed, found.Item1);
-            return found.Item2.ImageIndex;
+            Assert.Equal(ScrappingStatus.Completed, _Get(imageType, imageIndex));
+            return _image.ImageIndex;
         }
 
         [Fact]
         public void LatestStripIsCutFromItsPageAndRemembered()
         {
-            xkcdImage image = _Get(ImageType.None).Item2;
-            Assert.Equal(5, image.ImageIndex);
-            Assert.Equal("Unit Circle", image.Title);
-            Assert.Equal("Going round in circles is progress in radians.", image.ImageText);
-            Assert.Equal("http://imgs.xkcd.com/comics/unit_circle.png", image.ImageUrl);
+            Assert.Equal(5, _Index(ImageType.None));
+            Assert.Equal("Unit Circle", _image.Title);
+            Assert.Equal("Going round in circles is progress in radians.", _image.ImageText);
+            Assert.Equal("http://imgs.xkcd.com/comics/unit_circle.png", _image.ImageUrl);
             Assert.Equal(5, App.xkcdAppState.LastViewImage);
             Assert.Equal(5, App.xkcdAppState.MaxImageId);
         }
@@ -68,10 +69,10 @@ namespace xkcdViewer.Tests
         public void LimitsAreReported()
         {
             _Index(ImageType.FirstImage);
-            Assert.Equal(ScrappingStatus.LowerLimitFailed, _Get(ImageType.PreviousImage).Item1);
-            Assert.Equal(ScrappingStatus.UpperLimitFailed, _Get(ImageType.NumberImage, 6).Item1);
+            Assert.Equal(ScrappingStatus.LowerLimitFailed, _Get(ImageType.PreviousImage));
+            Assert.Equal(ScrappingStatus.UpperLimitFailed, _Get(ImageType.NumberImage, 6));
             _Index(ImageType.NextImage);
-            Assert.Equal(ScrappingStatus.LowerLimitFailed, _Get(ImageType.NumberImage, 0).Item1);
+            Assert.Equal(ScrappingStatus.LowerLimitFailed, _Get(ImageType.NumberImage, 0));
         }
     }
 }

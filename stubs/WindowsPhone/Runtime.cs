@@ -1,9 +1,7 @@
-// A stand-in for the Windows Phone runtime: the web browser control, its events and the network
-// state, with only the members this program calls.
+// A stand-in for the Windows Phone runtime: the web browser control and the network state.
 using System;
 using System.Net.Http;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows.Navigation;
 
 namespace Microsoft.Phone.Controls
@@ -18,10 +16,10 @@ namespace Microsoft.Phone.Controls
         public event EventHandler<NavigationEventArgs> Navigated;
         public event EventHandler<NavigationFailedEventArgs> NavigationFailed;
 
-        // True while a page is still loading or its event is being handled
+        // True while a page loads or its event is handled
         public static bool Loading { get { return _loading > 0; } }
 
-        // Fetches the address; its event is raised from the finished request, after Navigate has returned
+        // The event is raised from the finished request, after Navigate has returned
         public void Navigate(Uri uri)
         {
             Interlocked.Increment(ref _loading);
@@ -29,7 +27,7 @@ namespace Microsoft.Phone.Controls
             {
                 try
                 {
-                    if (request.Status == TaskStatus.RanToCompletion && request.Result.IsSuccessStatusCode)
+                    if (request.IsCompletedSuccessfully && request.Result.IsSuccessStatusCode)
                     {
                         _page = request.Result.Content.ReadAsStringAsync().Result;
                         if (LoadCompleted != null) LoadCompleted(this, new NavigationEventArgs());
@@ -69,7 +67,5 @@ namespace Microsoft.Phone.Net.NetworkInformation
     }
 }
 
-namespace System.Windows.Controls { }
 namespace System.Windows.Ink { }
 namespace System.Windows.Media.Animation { }
-namespace Microsoft.Phone.Shell { }

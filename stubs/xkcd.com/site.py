@@ -1,6 +1,5 @@
-# A small working replacement for the xkcd.com site, answering as an HTTP proxy for http://xkcd.com/:
-# "/" is the latest strip's page, "/N" and "/N/" strip N's, anything else 404. The strips come from
-# strips.tsv beside it. Usage: python3 stubs/xkcd.com/site.py [PORT]; prints the port as its first line.
+# A small replacement for xkcd.com, serving strips.tsv as an HTTP proxy for http://xkcd.com/.
+# Usage: python3 stubs/xkcd.com/site.py [PORT]; prints the port it listens on first.
 import os
 import re
 import sys
@@ -23,8 +22,6 @@ class Site(BaseHTTPRequestHandler):
         strips = [s for s in STRIPS if match and match[1] in (None, s[0])]
         body = PAGE.format(*strips[-1]).encode() if strips else b"Not found"
         self.send_response(200 if strips else 404)
-        self.send_header("Content-Type", "text/html")
-        self.send_header("Content-Length", str(len(body)))
         self.end_headers()
         self.wfile.write(body)
 
