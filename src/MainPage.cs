@@ -86,6 +86,9 @@ namespace xkcdViewer
                 case ScrappingStatus.NoNetWork:
                     MessageBox.Show("There is no network.");
                     break;
+                case ScrappingStatus.ParseFailed:
+                    MessageBox.Show("This strip could not be read.");
+                    break;
             }
         }
     }

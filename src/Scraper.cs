@@ -22,6 +22,7 @@ namespace xkcdViewer
         Completed,
         LowerLimitFailed,
         UpperLimitFailed,
+        ParseFailed,
         NoNetWork
     }
 
@@ -44,6 +45,7 @@ namespace xkcdViewer
         // and index
         public void GetXkcdImage(ImageType imageType, int? imageIndex)
         {
+            _exceptionCount = 0;
             switch (imageType)
             {
                 case ImageType.None:
@@ -144,7 +146,6 @@ namespace xkcdViewer
                     // The current id comes only from the loaded page, so Next and Previous always
                     // step from the last strip that parsed.
                     _currentImageId = Convert.ToInt32(imageIndx);
-                    _exceptionCount = 0;
                     if (ImageDataFound != null)
                     {
                         // The saved state is only replaced when a handler is attached, and only
@@ -158,12 +159,16 @@ namespace xkcdViewer
                 }
                 catch (Exception)
                 {
-                    // At most three retries in a row ask again for the same strip; the count is
-                    // reset when a page parses.
+                    // Each request has at most three retries for the same strip; after them the
+                    // failure is reported.
                     if (_exceptionCount < 3)
                     {
                         _DownloadXkcdImageData(_requestedImageId);
                         _exceptionCount++;
+                    }
+                    else if (ImageDataFound != null)
+                    {
+                        ImageDataFound(ScrappingStatus.ParseFailed, null);
                     }
                 }
             }

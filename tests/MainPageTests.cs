@@ -55,13 +55,15 @@ namespace xkcdViewer.Tests
         }
 
         [Fact]
-        public void GoWithAnEmptyBoxAndTheLimitsShowTheirMessages()
+        public void GoWithAnEmptyBoxTheLimitsAndAnUnreadableStripShowTheirMessages()
         {
             List<object> controls = _Open();
             Assert.Equal("There is no strip after the latest.\n", _Tap(controls, "next"));
             _Tap(controls, "first");
             Assert.Equal("This is the first strip.\n", _Tap(controls, "previous"));
             Assert.Equal("Type a strip number first.\n", _Tap(controls, "go"));
+            ((TextBox)controls[3]).Text = "7";
+            Assert.Equal("This strip could not be read.\n", _Tap(controls, "go"));
         }
 
         [Fact]

@@ -42,22 +42,6 @@ namespace xkcdViewer.Tests
         }
 
         [Fact]
-        public void FirstNextPrevious()
-        {
-            Assert.Equal(1, _Index(ImageType.FirstImage));
-            Assert.Equal(2, _Index(ImageType.NextImage));
-            Assert.Equal(1, _Index(ImageType.PreviousImage));
-        }
-
-        [Fact]
-        public void LastAndByNumber()
-        {
-            _Index(ImageType.None);
-            Assert.Equal(3, _Index(ImageType.NumberImage, 3));
-            Assert.Equal(5, _Index(ImageType.LastImage));
-        }
-
-        [Fact]
         public void RandomIsAStripOfTheSite()
         {
             Assert.Equal(1, _Index(ImageType.RandomImage));

@@ -20,7 +20,8 @@ class Site(BaseHTTPRequestHandler):
     def do_GET(self):
         match = re.fullmatch(r"http://xkcd\.com/(?:(\d+)/?)?", self.path)
         strips = [s for s in STRIPS if match and match[1] in (None, s[0])]
-        body = PAGE.format(*strips[-1]).encode() if strips else b"Not found"
+        # An interactive strip, with no image address, has no image URL line
+        body = re.sub("Image URL .*: <BR>\n", "", PAGE.format(*strips[-1])).encode() if strips else b"Not found"
         self.send_response(200 if strips else 404)
         self.end_headers()
         self.wfile.write(body)
