@@ -129,8 +129,8 @@ namespace xkcdViewer
                     imageIndx = remainingImageText.Substring(imagePermalinkIndex, remainingPermalinkText.IndexOf("<")-1);
 
                     var imageOrginalIndex = remainingPermalinkText.IndexOf(imageOrginalUrl) + imageOrginalUrl.Length;
-                    string remainingText3 = remainingPermalinkText.Substring(imageOrginalIndex);
-                    imageUrl = remainingPermalinkText.Substring(imageOrginalIndex, remainingText3.IndexOf("<"));
+                    string remainingUrlText = remainingPermalinkText.Substring(imageOrginalIndex);
+                    imageUrl = remainingPermalinkText.Substring(imageOrginalIndex, remainingUrlText.IndexOf("<"));
 
                     image.Title = title;
                     image.ImageText = imageText;
